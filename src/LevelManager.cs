@@ -129,8 +129,8 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The collected bonus is reused: it moves to a free spot, and that spot is removed from
-    /// BonusPos, so the pool of free spots shrinks with every pickup.
+    /// The collected bonus is reused: the spot it leaves goes back to BonusPos and it moves to a
+    /// free spot, which is removed from BonusPos, so the pool of free spots keeps its size.
     /// </summary>
     public void ReplaceBonus(GameObject t)
     {
@@ -152,6 +152,7 @@ public class LevelManager : MonoBehaviour
             AudioSource.PlayClipAtPoint(MoneySound, Vector3.zero);
         }
 
+        BonusPos.Add(t.gameObject.transform.position);
         int idx = Random.Range(0, BonusPos.Count);
         t.gameObject.transform.position = BonusPos[idx];
         BonusPos.RemoveAt(idx);
@@ -201,9 +202,9 @@ public class LevelManager : MonoBehaviour
 
     public void Clock()
     {
-        // The shown value is read before the increment, so the first tick shows "00:00".
-        TimeText.text = FormateTime(GameTime);
+        // The second is counted before it is shown, so the first tick shows "00:01".
         GameTime++;
+        TimeText.text = FormateTime(GameTime);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ public class ServerManager : MonoBehaviour {
 
 	[HideInInspector]
 	public GameObject BtPromo;
-	string ServerPath="http://ads.example/adz/_call.php?game=";
+	public string ServerPath="http://ads.example/adz/_call.php?game=";
 	public int GameID;
 	public static string AutoPromoMarketUrl;
 	public static string AutoPromoPicture;

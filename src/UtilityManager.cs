@@ -45,6 +45,7 @@ public class UtilityManager : MonoBehaviour
 		AndroidNative.InitCameraAPI (AndroidNativeSettings.Instance.GalleryFolderName, 
 		                             AndroidNativeSettings.Instance.MaxImageLoadSize, 
 		                             state);
+		InitAnalytics ();
 	}
 	
 	public void LoadScene(string name)
@@ -91,6 +92,7 @@ public class UtilityManager : MonoBehaviour
 		Instance.OnScreenshotReady -= Instance.OnScreenshotReadyFunc;
 
 		Instance.textureToShare=tex;
+		AndroidCamera.instance.SaveImageToGallery(tex, Instance._lastImageName);
 		Debug.Log("texture to share ok");
 		Instance.showImage = true;
 		Invoke("removeImage",1);
