@@ -71,7 +71,7 @@ public class ServiceTests
             Engine.Run(0.1f);
             InGameManager.instance.LaunchEnd();
             Engine.Run(2);
-            Assert.Equal(shown, Engine.Log.Count(line => line == "Interstitial ad shown"));
+            Assert.Equal(NetworkInterface.GetIsNetworkAvailable() ? shown : 0, Engine.Log.Count(line => line == "Interstitial ad shown"));
         }
     }
 
