@@ -76,15 +76,7 @@ public class AndroidNativeSettings
 
 public static class AndroidNative
 {
-    public static string GalleryFolder;
-    public static int MaxImageSize, CaptureMode;
-
-    public static void InitCameraAPI(string folderName, int maxSize, int mode)
-    {
-        GalleryFolder = folderName;
-        MaxImageSize = maxSize;
-        CaptureMode = mode;
-    }
+    public static void InitCameraAPI(string folderName, int maxSize, int mode) { }
 }
 
 public class SA_Singleton<T> where T : new()
