@@ -36,7 +36,8 @@ public class AndroidBridge : MonoBehaviour
 	public bool isNetworkAvailable() {
 	
 		AndroidJNI.AttachCurrentThread();
-		instance.ajo = new AndroidJavaObject("com.jalrano.androidnetworkcheck.Bridge"); 
+		if (instance.ajo == null)
+			instance.ajo = new AndroidJavaObject("com.jalrano.androidnetworkcheck.Bridge"); 
 
 
 		return instance.ajo.Call<bool>("isNetworkAvailable");

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 
 
@@ -159,7 +160,7 @@ public class ServerManager : MonoBehaviour {
 		WWW www = new WWW(ServerPath+GameID); 
 		yield return www;
  
-		if(www.error == null && GameID!=0)
+		if(www.error == null && GameID!=0 && www.text.Split (new string[] {"###"}, StringSplitOptions.None).Length>7)
 		{
 			hasNetwork=true;
 
@@ -178,7 +179,7 @@ public class ServerManager : MonoBehaviour {
 
 			CurrentAdNetwork=arr[3];
 			ModeAgressif=arr[4];
-			Delayvar=float.Parse(arr[5]);
+			Delayvar=float.Parse(arr[5], CultureInfo.InvariantCulture);
 			Frequence=int.Parse(arr[6]);
 	      	if(arr[7]=="0"){HomeAd=false;}
 			else{HomeAd=true;}

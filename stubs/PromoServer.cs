@@ -1,7 +1,8 @@
 // Stand-in for the promo-config server (ads.example). It listens on 127.0.0.1 only and answers
 // /adz/_call.php?game=ID with that game's record from promo.txt (fields joined by "###": id,
 // market URL, picture as host/path, ad network, mode, delay, frequency, home ad 0/1; "{host}" is
-// this server's own host:port), an unknown game with 404, and serves the blank picture promo.png.
+// this server's own host:port; game 8 answers short), an unknown game with 404, and serves the
+// blank picture promo.png.
 using System;
 using System.IO;
 using System.Linq;

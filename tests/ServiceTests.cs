@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Net.NetworkInformation;
 using UnityEngine;
@@ -35,6 +36,11 @@ public class ServiceTests
     [Fact]
     public void ThePromoConfigComesFromTheServerAndSetsEveryPromoButton()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        ServerManager.Instance.UpdateInfo();
+        Engine.Run(0.1f);
+        CultureInfo.CurrentCulture = culture;
         Assert.Equal(("market://details?id=com.examplestudio.othergame", "admob", "1"), (ServerManager.AutoPromoMarketUrl, ServerManager.CurrentAdNetwork, ServerManager.ModeAgressif));
         Assert.Equal((1.5f, 3, true, true), (ServerManager.Delayvar, ServerManager.Frequence, ServerManager.HomeAd, ServerManager.hasNetwork));
         Button promo = PromoButton();
@@ -50,7 +56,7 @@ public class ServiceTests
     [Fact]
     public void WithoutAGameIdOrAnAnswerThePromoTakesItsDefaults()
     {
-        foreach (int gameId in new[] { 0, 99 })
+        foreach (int gameId in new[] { 0, 99, 8 })
         {
             ServerManager.Frequence = 3;
             ServerManager.Instance.GameID = gameId;
