@@ -37,7 +37,9 @@ public class AndroidBridge : MonoBehaviour
 	
 		AndroidJNI.AttachCurrentThread();
 		if (instance.ajo == null)
+		{
 			instance.ajo = new AndroidJavaObject("com.jalrano.androidnetworkcheck.Bridge"); 
+		}
 
 
 		return instance.ajo.Call<bool>("isNetworkAvailable");

@@ -19,7 +19,9 @@ public class SpawnAvaible : MonoBehaviour {
     void OnTriggerExit(Collider other)
     {
         if (--inside > 0)
+        {
             return;
+        }
         isAvailable = true;
         Mesh.enabled = true;
     }
