@@ -62,7 +62,6 @@ public class LevelManager : MonoBehaviour
         moneyBonusCount = 0;
         BandeTV.gameObject.SetActive(false);
 
-        ThiefCar = new GameObject();
         Debug.Log("*******************" + GlobalsData.CurrentThiefCar);
         ThiefCar = Instantiate(Resources.Load("Thief_" + GlobalsData.CurrentThiefCar), PlayerSpawns[playerSpawnIndex].transform.position, PlayerSpawns[playerSpawnIndex].transform.rotation) as GameObject;
 
@@ -181,7 +180,6 @@ public class LevelManager : MonoBehaviour
             StringBuilder sb = new StringBuilder("PoliceCar_");
             sb.Append(idx);
 
-            PolicesCars = new GameObject();
             PolicesCars = Instantiate(Resources.Load(sb.ToString())) as GameObject;
             SmartAICar cop = PolicesCars.GetComponent<SmartAICar>();
             // Each cop is handed the thief car, so this must run after Start has created it.
@@ -217,8 +215,7 @@ public class LevelManager : MonoBehaviour
         Time.timeScale = TimeScale;
         if (!outOfGaz)
         {
-            GameObject BigExplosion = new GameObject("Expl");
-            BigExplosion = Instantiate(Explosion, ThiefCar.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(Explosion, ThiefCar.transform.position, Quaternion.identity);
 
         }
 
@@ -262,8 +259,7 @@ public class LevelManager : MonoBehaviour
 
             if (!outOfGaz)
             {
-                GameObject BigExplosion = new GameObject("Expl");
-                BigExplosion = Instantiate(Explosion, ThiefCar.transform.position, Quaternion.identity) as GameObject;
+                Instantiate(Explosion, ThiefCar.transform.position, Quaternion.identity);
 
             }
 
