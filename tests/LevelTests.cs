@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Jobs 1-10: the level scene of the example, played frame by frame.</summary>
+/// <summary>The level scene of the example, played frame by frame.</summary>
 public class LevelTests
 {
     readonly LevelManager level;

@@ -6,7 +6,7 @@ using UnityEngine.Cloud.Analytics;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 11-18: the example's Intro scene, its promo config from the stand-in server.</summary>
+/// <summary>The example's Intro scene, its promo config from the stand-in server.</summary>
 public class ServiceTests
 {
     public ServiceTests()
